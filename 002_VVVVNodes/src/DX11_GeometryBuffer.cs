@@ -3,12 +3,8 @@ using System;
 using System.ComponentModel.Composition;
 
 
-using VVVV.PluginInterfaces.V1;
 using VVVV.PluginInterfaces.V2;
-using VVVV.Utils.VColor;
-using VVVV.Utils.VMath;
 using VVVV.DX11;
-using VVVV.DX11.Lib.Rendering;
 
 using SlimDX;
 using SlimDX.Direct3D11;
