@@ -16,6 +16,7 @@ public class NodeTests
     {
         var node = new SegmentDataDX11DynamicBufferNode();
         var host = new NodeHost(node);
+        var output = host.Get<DX11Resource<Buffer>>("Buffer");
         var context = new DX11RenderContext();
         host.Set("Outer Radius", 2f, 3f, 4f);
         host.Set("Phase", 0.5f);
@@ -23,7 +24,7 @@ public class NodeTests
         host.Evaluate();
         node.Update(context);
 
-        var buffer = host.Get<DX11Resource<Buffer>>("Buffer")[0][context];
+        var buffer = output[0][context];
         Assert.Equal(36, buffer.ElementSize);
         var segments = buffer.Read<SegmentData>();
         Assert.Equal(new[] { 2f, 3f, 4f }, segments.Select(s => s.OuterRadius));
@@ -33,7 +34,7 @@ public class NodeTests
         host.Set("Outer Radius", 5f);
         host.Evaluate();
         node.Update(context);
-        Assert.Equal(new[] { 5f, 5f }, host.Get<DX11Resource<Buffer>>("Buffer")[0][context].Read<SegmentData>().Select(s => s.OuterRadius));
+        Assert.Equal(new[] { 5f, 5f }, output[0][context].Read<SegmentData>().Select(s => s.OuterRadius));
     }
 
     [Fact]
